@@ -65,20 +65,17 @@ namespace TransferTaiwuModDotNetCore
         [HarmonyPatch(typeof(TaiwuDomain), "TransferTaiwuData", new System.Type[] { typeof(DataContext), typeof(Character), typeof(Character), typeof(bool) })]
         public static void PostTransferTaiwuData(TaiwuDomain __instance, DataContext context, Character newTaiwuChar, Character oldTaiwuChar, bool randomSuccessor)
         {
-            // Despite the names, newTaiwuAvatar holds the predecessor's avatar and oldTaiwuAvatar
-            // the successor's.
-            AvatarData newTaiwuAvatar = oldTaiwuChar.GetAvatar();
-            AvatarData oldTaiwuAvatar = newTaiwuChar.GetAvatar();
+            AvatarData oldTaiwuAvatar = oldTaiwuChar.GetAvatar();
 
             if (inheritAvator is true)
             {
                 Traverse t = Traverse.Create(newTaiwuChar);
                 // Copied rather than passed along, so the two characters do not share one avatar
                 // object.
-                newTaiwuChar.SetAvatar(Serializer.CreateCopy(newTaiwuAvatar), context);
+                newTaiwuChar.SetAvatar(Serializer.CreateCopy(oldTaiwuAvatar), context);
                 // The copied avatar keeps the predecessor's gender while the character keeps its
                 // own, so _transgender is true exactly when the two differ.
-                if (newTaiwuAvatar.GetGender() == newTaiwuChar.GetGender())
+                if (oldTaiwuAvatar.GetGender() == newTaiwuChar.GetGender())
                     t.Field("_transgender").SetValue(false);
                 else
                     t.Field("_transgender").SetValue(true);
